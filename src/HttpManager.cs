@@ -20,7 +20,7 @@ public class HttpManager : MonoBehaviour
 
     private string publickey = "YOUR_PUBLIC_KEY";
     private string privatekey = "YOUR_PRIVATE_KEY";
-    private string theURL = "https://api.game.example";
+    private string theURL = WebURL.BaseURL;
 
     private string wxloginurl = "/api/secret/Wxlogin";
     private string visitorurl = "/api/secret/Visitorslogin";
@@ -354,7 +354,7 @@ public class HttpManager : MonoBehaviour
                 Singleton<DataMgr>.Instance.waittime = int.Parse(json["data"]["syminutes"].ToString());
                 Singleton<DataMgr>.Instance.propnub = int.Parse(json["data"]["amount"].ToString());
                 Singleton<DataMgr>.Instance.money = int.Parse(json["data"]["money"].ToString());
-                Singleton<DataMgr>.Instance.liandui = int.Parse(json["data"]["money"].ToString());
+                Singleton<DataMgr>.Instance.liandui = int.Parse(json["data"]["liandui"].ToString());
                 Singleton<DataMgr>.Instance.lianduihongbao = int.Parse(json["data"]["weilingquhong"].ToString());
 
                 gameMgr.PropChange(2);
