@@ -105,7 +105,7 @@ public class HttpManager : MonoBehaviour
 
     public static string GetAndroidID()
     {
-        string sAndroidID = "none";
+        string sAndroidID = null;
         if (string.IsNullOrEmpty(sAndroidID))
         {
             sAndroidID = "none";
@@ -157,7 +157,13 @@ public class HttpManager : MonoBehaviour
         string tempUrl = theURL + url + "?androidid=" + androidid;
         WWW www = new WWW(tempUrl, null, headers);
         yield return www;
-        if (www.isDone)
+        if (!string.IsNullOrEmpty(www.error))
+        {
+            Debug.Log(www.error);
+            canvasMgr.CloseLoading();
+            AndroidMgr.ShowAndroidMessage(www.error);
+        }
+        else if (www.isDone)
         {
             string str = www.text;
             Debug.Log("登录" + str);
@@ -279,7 +285,13 @@ public class HttpManager : MonoBehaviour
         string tempUrl = theURL + url + "?mac=" + Singleton<DataMgr>.Instance.mac + "&androidid=" + Singleton<DataMgr>.Instance.androidid;
         WWW www = new WWW(tempUrl, null, headers);
         yield return www;
-        if (www.isDone)
+        if (!string.IsNullOrEmpty(www.error))
+        {
+            Debug.Log(www.error);
+            canvasMgr.CloseLoading();
+            AndroidMgr.ShowAndroidMessage(www.error);
+        }
+        else if (www.isDone)
         {
             string str = www.text;
             Debug.Log("游客登录" + str);
@@ -975,7 +987,9 @@ public class HttpManager : MonoBehaviour
             }
             else
             {
+                canvasMgr.CloseLoading();
                 Debug.Log("获取用户是否成年失败" + message);
+                AndroidMgr.ShowAndroidMessage(message);
             }
         }
     }

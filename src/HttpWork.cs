@@ -60,11 +60,15 @@ public class HttpWork : UnitySingleton<HttpWork>
         www.SetRequestHeader("sign", sign);
         yield return www.SendWebRequest();
         if (www.result == UnityWebRequest.Result.ConnectionError || www.result == UnityWebRequest.Result.ProtocolError)
+        {
             Debug.LogError(www.error);
+            getCallBack(new JObject { ["code"] = www.responseCode, ["message"] = www.error }.ToString());
+        }
         else
         {
             getCallBack(www.downloadHandler.text);
         }
+        www.Dispose();
     }
 
 
@@ -97,11 +101,13 @@ public class HttpWork : UnitySingleton<HttpWork>
         {
             Debug.LogError(www.error);
             Debug.LogError(url);
+            getCallBack(new JObject { ["code"] = www.responseCode, ["message"] = www.error }.ToString());
         }
         else
         {
             getCallBack(www.downloadHandler.text);
         }
+        www.Dispose();
     }
 
     /// <summary>
@@ -169,6 +175,7 @@ public class HttpWork : UnitySingleton<HttpWork>
             rTexture = texDl.texture;
             getCallBack(rTexture);
         }
+        wr.Dispose();
     }
 
     public void SetError(JObject data)

@@ -65,14 +65,23 @@ public class RuleTests : GameTest
     }
 
     [Fact]
-    public void AFailedRequestIsLoggedAndItsCallbackIsNotCalled()
+    public void AFailedRequestShowsItsErrorAndLoginsCloseTheLoadingPanel()
     {
         Run("send GameManager Sign"); // no token yet
         Assert.Contains("[toast] HTTP/1.1 401 Unauthorized", output.ToString());
-        bool called = false;
-        UnitySingleton<HttpWork>.Instance.NetGet("http://127.0.0.1:1/", null, null, new string[0], new string[0], text => called = true);
-        Host.Settle();
-        Assert.False(called);
-        Assert.Contains("[Error] Cannot connect to destination host", output.ToString());
+        server.Dispose(); // no network
+        Run("click btn_MainRegister", "type RegisterPanel/input_Account 13800000000", "type RegisterPanel/input_Password password1",
+            "type RegisterPanel/input_PasswordAgain password1", "type RegisterPanel/input_email a@b.com", "click RegisterPanel/btn_Register");
+        Assert.Equal("提示：Cannot connect to destination host", Text("RegisterPanel/txt_Tip"));
+        Run("click RegisterPanel/btn_Close", "click btn_MainLogin", "type LoginPanel/input_Account 13800000000",
+            "type LoginPanel/input_Password password1", "click LoginPanel/btn_Login");
+        Assert.Equal("提示：Cannot connect to destination host", Text("LoginPanel/txt_Tip"));
+        Assert.False(GameObject.Find("LoadingPanel").activeSelf);
+        foreach (string login in new[] { "LoginToAndroidid", "VisitorsLogin" })
+        {
+            Run("send GameManager " + login);
+            Assert.False(GameObject.Find("LoadingPanel").activeSelf);
+        }
+        Assert.Equal(2, output.ToString().Split("[toast] Cannot connect to destination host").Length - 1);
     }
 }

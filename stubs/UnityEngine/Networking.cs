@@ -53,10 +53,12 @@ namespace UnityEngine
         readonly byte[] data;
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
-            Http.Send(postData == null ? "GET" : "POST", url, postData, headers, out data, out _);
+            Http.Send(postData == null ? "GET" : "POST", url, postData, headers, out data, out string message);
+            error = message;
             isDone = true;
         }
         public bool isDone { get; private set; }
+        public string error { get; private set; }
         public string text { get { return Encoding.UTF8.GetString(data); } }
         public void Dispose() { }
     }
@@ -74,6 +76,7 @@ namespace UnityEngine.Networking
         public DownloadHandler downloadHandler;
         public Result result { get; private set; }
         public string error { get; private set; }
+        public long responseCode { get; private set; }
 
         public UnityWebRequest(string url) : this(url, "GET") { }
         UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
@@ -100,6 +103,7 @@ namespace UnityEngine.Networking
         {
             int status = Http.Send(method, url, body, headers, out byte[] data, out string message);
             error = message;
+            responseCode = status;
             result = status == 0 ? Result.ConnectionError : status >= 400 ? Result.ProtocolError : Result.Success;
             if (downloadHandler != null) downloadHandler.data = data;
             return new UnityWebRequestAsyncOperation { isDone = true };
