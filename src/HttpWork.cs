@@ -20,8 +20,8 @@ public class HttpWork : UnitySingleton<HttpWork>
 
     public void NetGet(string url, string headerName, string headerContent, string[] keys, string[] values, EventCallBack<string> getCallBack)
     {
-        Dictionary<string, string> pargams = GetDictionaryString(keys, values);
-        StartCoroutine(Get(url, headerName, headerContent, pargams, getCallBack));
+        Dictionary<string, string> parameters = GetDictionaryString(keys, values);
+        StartCoroutine(Get(url, headerName, headerContent, parameters, getCallBack));
     }
 
     /// <summary>
@@ -32,7 +32,7 @@ public class HttpWork : UnitySingleton<HttpWork>
     /// <param name="headerContent">请求头内容</param>
     /// <returns>The get.</returns>
     /// <param name="getCallBack">回调方法（请求以后的回调）</param>
-    IEnumerator Get(string url, string headerName, string headerContent, Dictionary<string, string> pargams, EventCallBack<string> getCallBack)
+    IEnumerator Get(string url, string headerName, string headerContent, Dictionary<string, string> parameters, EventCallBack<string> getCallBack)
     {
 
         UnityWebRequest www = UnityWebRequest.Get(url);
@@ -40,22 +40,20 @@ public class HttpWork : UnitySingleton<HttpWork>
             www.SetRequestHeader(headerName, headerContent);
 
         www.SetRequestHeader("secretid", WebURL.PublicKey);
-        System.DateTime tm = System.DateTime.Now;
-        tm=tm.ToUniversalTime();
-        string timespan = ((tm.Ticks - 621355968000000000) / 10000000).ToString();
+        string timespan = ((DateTime.Now.ToUniversalTime().Ticks - 621355968000000000) / 10000000).ToString();
         www.SetRequestHeader("timespan", timespan);
         string nonce = System.Guid.NewGuid().ToString();
         www.SetRequestHeader("nonce", nonce);
 
-        string argamStr = "";
-        if (pargams != null)
+        string parameterStr = "";
+        if (parameters != null)
         {
-            foreach (var item in pargams)
+            foreach (var item in parameters)
             {
-                argamStr += item.Key + item.Value;
+                parameterStr += item.Key + item.Value;
             }
         }
-        string sign = WebURL.PublicKey + timespan + nonce + argamStr + WebURL.PrivateKey;
+        string sign = WebURL.PublicKey + timespan + nonce + parameterStr + WebURL.PrivateKey;
         sign = UserMd5(sign);
         www.SetRequestHeader("sign", sign);
         yield return www.SendWebRequest();
@@ -72,28 +70,25 @@ public class HttpWork : UnitySingleton<HttpWork>
     }
 
 
-    IEnumerator Post(string url, string headerName, string headerContent, WWWForm w, Dictionary<string, string> pargams, EventCallBack<string> getCallBack)
+    IEnumerator Post(string url, string headerName, string headerContent, WWWForm w, Dictionary<string, string> parameters, EventCallBack<string> getCallBack)
     {
         UnityWebRequest www = UnityWebRequest.Post(url, w);
         if (headerName != null && headerContent != null)
             www.SetRequestHeader(headerName, headerContent);
         www.SetRequestHeader("secretid", WebURL.PublicKey);
-        System.DateTime tm = System.DateTime.Now;
-        tm = tm.ToUniversalTime();
-
-        string timespan = ((tm.Ticks - 621355968000000000) / 10000000).ToString();
+        string timespan = ((DateTime.Now.ToUniversalTime().Ticks - 621355968000000000) / 10000000).ToString();
         www.SetRequestHeader("timespan", timespan);
         string nonce = System.Guid.NewGuid().ToString();
         www.SetRequestHeader("nonce", nonce);
-        string argamStr = "";
-        if (pargams != null)
+        string parameterStr = "";
+        if (parameters != null)
         {
-            foreach (var item in pargams)
+            foreach (var item in parameters)
             {
-                argamStr += item.Key + item.Value;
+                parameterStr += item.Key + item.Value;
             }
         }
-        string sign = WebURL.PublicKey + timespan + nonce + argamStr + WebURL.PrivateKey;
+        string sign = WebURL.PublicKey + timespan + nonce + parameterStr + WebURL.PrivateKey;
         sign = UserMd5(sign);
         www.SetRequestHeader("sign", sign);
         yield return www.SendWebRequest();
@@ -121,16 +116,16 @@ public class HttpWork : UnitySingleton<HttpWork>
     /// <param name="getCallBack">回调方法（请求以后的回调）</param>
     public void NetPost(string url, string headerName, string headerContent, string[] keys, string[] values, EventCallBack<string> getCallBack)
     {
-        Dictionary<string, string> pargams = GetDictionaryString(keys, values);
-        WWWForm wWWFormData = new WWWForm();
+        Dictionary<string, string> parameters = GetDictionaryString(keys, values);
+        WWWForm formData = new WWWForm();
         if (keys.Length == values.Length)
         {
             for (int i = 0; i < keys.Length; i++)
             {
-                wWWFormData.AddField(keys[i], values[i]);
+                formData.AddField(keys[i], values[i]);
 
             }
-            StartCoroutine(Post(url, headerName, headerContent, wWWFormData, pargams, getCallBack));
+            StartCoroutine(Post(url, headerName, headerContent, formData, parameters, getCallBack));
         }
         else
         {
@@ -171,9 +166,7 @@ public class HttpWork : UnitySingleton<HttpWork>
         }
         else
         {
-            Texture2D rTexture = null;
-            rTexture = texDl.texture;
-            getCallBack(rTexture);
+            getCallBack(texDl.texture);
         }
         wr.Dispose();
     }
@@ -246,15 +239,13 @@ public class HttpWork : UnitySingleton<HttpWork>
     /// <returns></returns>
     public static string UserMd5(string str)
     {
-        string msg = str;
         StringBuilder sb = new StringBuilder();
-        byte[] byte1 = MD5.Create().ComputeHash(Encoding.UTF8.GetBytes(msg));
-        for (int i = 0; i < byte1.Length; i++)
+        byte[] hash = MD5.Create().ComputeHash(Encoding.UTF8.GetBytes(str));
+        for (int i = 0; i < hash.Length; i++)
         {
-            sb.Append(byte1[i].ToString("X2"));
+            sb.Append(hash[i].ToString("X2"));
         }
-        string Md5Password = sb.ToString();
-        return Md5Password;
+        return sb.ToString();
     }
 
     /// <summary>
@@ -271,14 +262,12 @@ public class HttpWork : UnitySingleton<HttpWork>
             return null;
         }
 
-        Dictionary<string, string> pargams = new Dictionary<string, string>();
+        Dictionary<string, string> parameters = new Dictionary<string, string>();
         for (int i = 0; i < keys.Length; i++)
         {
-            pargams.Add(keys[i], values[i]);
+            parameters.Add(keys[i], values[i]);
         }
 
-        Dictionary<string, string> dic2 = pargams.OrderBy(p => p.Key).ToDictionary(p => p.Key, o => o.Value);
-
-        return dic2;
+        return parameters.OrderBy(p => p.Key).ToDictionary(p => p.Key, o => o.Value);
     }
 }
