@@ -468,11 +468,11 @@ public class HttpManager : MonoBehaviour
             if (code == 200)
             {
                 Singleton<DataMgr>.Instance.title = json["data"]["ptype"].ToString();
-                JArray mlist = Newtonsoft.Json.Linq.JArray.Parse(json["data"]["mlist"].ToString());
+                JArray mlist = JArray.Parse(json["data"]["mlist"].ToString());
                 Singleton<DataMgr>.Instance.hangshu = mlist.Count;
                 for (int i = 0; i < mlist.Count; i++)
                 {
-                    JObject jobject = Newtonsoft.Json.Linq.JObject.Parse(mlist[i].ToString());
+                    JObject jobject = JObject.Parse(mlist[i].ToString());
                     Singleton<DataMgr>.Instance.content[i] = jobject["title"].ToString();
                 }
 

@@ -22,10 +22,9 @@ public class test : MonoBehaviour {
 	//添加EventTrigger中对应的对象
 	void AddTriggersListener(EventTrigger obj, EventTriggerType eventType, UnityEngine.Events.UnityAction<BaseEventData> action)
 	{
-		EventTrigger trigger = obj;
 		EventTrigger.Entry entry = new EventTrigger.Entry();
 		entry.callback.AddListener(action);
 		entry.eventID = eventType;
-		trigger.triggers.Add(entry);
+		obj.triggers.Add(entry);
 	}
 }
