@@ -56,7 +56,7 @@ public class DataMgr : Singleton<DataMgr>
     public string choosedaan;
     public string choose;
     public int waittime = 480;
-    public int yxtype = 8;
+    public int yxtype = WebURL.GAME_TAG;
     public bool isbgm = true;
     public bool issource = true;
     public string[] content = new string[6];

@@ -144,7 +144,7 @@ public class HttpManager : MonoBehaviour
     IEnumerator LoginToAndroidID(string url)
     {
         canvasMgr.OpenLoading();
-        string timestamp = ((DateTime.Now.ToUniversalTime().Ticks - 621355968000000000) / 10000000).ToString();
+        string timestamp = ((DateTime.Now.ToUniversalTime().Ticks - DateTime.UnixEpoch.Ticks) / TimeSpan.TicksPerSecond).ToString();
         string nonce = Guid.NewGuid().ToString();
         GetDictionaryString(new string[] { "androidid" }, new string[] { androidid });
         string sign = publickey + timestamp + nonce +parameter+ privatekey;
@@ -209,7 +209,7 @@ public class HttpManager : MonoBehaviour
     {
         canvasMgr.OpenLoading();
         Debug.Log("进入微信登录");
-        string timestamp = ((DateTime.Now.ToUniversalTime().Ticks - 621355968000000000) / 10000000).ToString();
+        string timestamp = ((DateTime.Now.ToUniversalTime().Ticks - DateTime.UnixEpoch.Ticks) / TimeSpan.TicksPerSecond).ToString();
         string nonce = Guid.NewGuid().ToString();
         Singleton<DataMgr>.Instance.wxopenid = "";
         GetDictionaryString(new string[] { "code", "yxtype" }, new string[] { Singleton<DataMgr>.Instance.wxcode, Singleton<DataMgr>.Instance.yxtype.ToString() });
@@ -270,7 +270,7 @@ public class HttpManager : MonoBehaviour
     IEnumerator VisitorLogin(string url)
     {
         canvasMgr.OpenLoading();
-        string timestamp = ((DateTime.Now.ToUniversalTime().Ticks - 621355968000000000) / 10000000).ToString();
+        string timestamp = ((DateTime.Now.ToUniversalTime().Ticks - DateTime.UnixEpoch.Ticks) / TimeSpan.TicksPerSecond).ToString();
         string nonce = Guid.NewGuid().ToString();
         GetDictionaryString(new string[] { "mac", "androidid" }, new string[] { Singleton<DataMgr>.Instance.mac, Singleton<DataMgr>.Instance.androidid });
         string sign = publickey + timestamp + nonce +parameter+ privatekey;
@@ -329,7 +329,7 @@ public class HttpManager : MonoBehaviour
     //获取用户信息
     IEnumerator GetUserbasic(string url)
     {
-        string timestamp = ((DateTime.Now.ToUniversalTime().Ticks - 621355968000000000) / 10000000).ToString();
+        string timestamp = ((DateTime.Now.ToUniversalTime().Ticks - DateTime.UnixEpoch.Ticks) / TimeSpan.TicksPerSecond).ToString();
         string nonce = Guid.NewGuid().ToString();
         string sign = publickey + timestamp + nonce + privatekey;
         sign = Encryption(sign);
@@ -390,7 +390,7 @@ public class HttpManager : MonoBehaviour
     }
     IEnumerator Sign(string url)
     {
-        string timestamp = ((DateTime.Now.ToUniversalTime().Ticks - 621355968000000000) / 10000000).ToString();
+        string timestamp = ((DateTime.Now.ToUniversalTime().Ticks - DateTime.UnixEpoch.Ticks) / TimeSpan.TicksPerSecond).ToString();
         string nonce = Guid.NewGuid().ToString();
         string sign = publickey + timestamp + nonce + privatekey;
         sign = Encryption(sign);
@@ -439,7 +439,7 @@ public class HttpManager : MonoBehaviour
     }
     IEnumerator GetQuetion(string url)
     {
-        string timestamp = ((DateTime.Now.ToUniversalTime().Ticks - 621355968000000000) / 10000000).ToString();
+        string timestamp = ((DateTime.Now.ToUniversalTime().Ticks - DateTime.UnixEpoch.Ticks) / TimeSpan.TicksPerSecond).ToString();
         string nonce = Guid.NewGuid().ToString();
         string sign = publickey + timestamp + nonce + privatekey;
         sign = Encryption(sign);
@@ -519,7 +519,7 @@ public class HttpManager : MonoBehaviour
     }
     IEnumerator TiJiaoQuetion(string url)
     {
-        string timestamp = ((DateTime.Now.ToUniversalTime().Ticks - 621355968000000000) / 10000000).ToString();
+        string timestamp = ((DateTime.Now.ToUniversalTime().Ticks - DateTime.UnixEpoch.Ticks) / TimeSpan.TicksPerSecond).ToString();
         string nonce = Guid.NewGuid().ToString();
         GetDictionaryString(new string[] { "dati","uuid" }, new string[] { Singleton<DataMgr>.Instance.choose, Singleton<DataMgr>.Instance.uuid});
         string sign = publickey + timestamp + nonce +parameter+ privatekey;
@@ -572,7 +572,7 @@ public class HttpManager : MonoBehaviour
     }
     IEnumerator Optionnull(string url)
     {
-        string timestamp = ((DateTime.Now.ToUniversalTime().Ticks - 621355968000000000) / 10000000).ToString();
+        string timestamp = ((DateTime.Now.ToUniversalTime().Ticks - DateTime.UnixEpoch.Ticks) / TimeSpan.TicksPerSecond).ToString();
         string nonce = Guid.NewGuid().ToString();
         string sign = publickey + timestamp + nonce + privatekey;
         sign = Encryption(sign);
@@ -620,7 +620,7 @@ public class HttpManager : MonoBehaviour
     }
     IEnumerator Zqxbtili(string url)
     {
-        string timestamp = ((DateTime.Now.ToUniversalTime().Ticks - 621355968000000000) / 10000000).ToString();
+        string timestamp = ((DateTime.Now.ToUniversalTime().Ticks - DateTime.UnixEpoch.Ticks) / TimeSpan.TicksPerSecond).ToString();
         string nonce = Guid.NewGuid().ToString();
         string sign = publickey + timestamp + nonce + privatekey;
         sign = Encryption(sign);
@@ -674,7 +674,7 @@ public class HttpManager : MonoBehaviour
     }
     IEnumerator GetTiLi(string url)
     {
-        string timestamp = ((DateTime.Now.ToUniversalTime().Ticks - 621355968000000000) / 10000000).ToString();
+        string timestamp = ((DateTime.Now.ToUniversalTime().Ticks - DateTime.UnixEpoch.Ticks) / TimeSpan.TicksPerSecond).ToString();
         string nonce = Guid.NewGuid().ToString();
         string sign = publickey + timestamp + nonce + privatekey;
         sign = Encryption(sign);
@@ -725,7 +725,7 @@ public class HttpManager : MonoBehaviour
     }
     IEnumerator GetTiLiGuangGao(string url)
     {
-        string timestamp = ((DateTime.Now.ToUniversalTime().Ticks - 621355968000000000) / 10000000).ToString();
+        string timestamp = ((DateTime.Now.ToUniversalTime().Ticks - DateTime.UnixEpoch.Ticks) / TimeSpan.TicksPerSecond).ToString();
         string nonce = Guid.NewGuid().ToString();
         string sign = publickey + timestamp + nonce + privatekey;
         sign = Encryption(sign);
@@ -771,7 +771,7 @@ public class HttpManager : MonoBehaviour
     }
     IEnumerator AddDaoJu(string url)
     {
-        string timestamp = ((DateTime.Now.ToUniversalTime().Ticks - 621355968000000000) / 10000000).ToString();
+        string timestamp = ((DateTime.Now.ToUniversalTime().Ticks - DateTime.UnixEpoch.Ticks) / TimeSpan.TicksPerSecond).ToString();
         string nonce = Guid.NewGuid().ToString();
         string sign = publickey + timestamp + nonce + privatekey;
         sign = Encryption(sign);
@@ -818,7 +818,7 @@ public class HttpManager : MonoBehaviour
     }
     IEnumerator UseDaoJu(string url)
     {
-        string timestamp = ((DateTime.Now.ToUniversalTime().Ticks - 621355968000000000) / 10000000).ToString();
+        string timestamp = ((DateTime.Now.ToUniversalTime().Ticks - DateTime.UnixEpoch.Ticks) / TimeSpan.TicksPerSecond).ToString();
         string nonce = Guid.NewGuid().ToString();
         string sign = publickey + timestamp + nonce + privatekey;
         sign = Encryption(sign);
@@ -894,7 +894,7 @@ public class HttpManager : MonoBehaviour
     IEnumerator SetHongBaoGuangGao(string url ,int type)
     {
         Debug.Log("类型" + type);
-        string timestamp = ((DateTime.Now.ToUniversalTime().Ticks - 621355968000000000) / 10000000).ToString();
+        string timestamp = ((DateTime.Now.ToUniversalTime().Ticks - DateTime.UnixEpoch.Ticks) / TimeSpan.TicksPerSecond).ToString();
         string nonce = Guid.NewGuid().ToString();
         GetDictionaryString(new string[] { "type" }, new string[] { type.ToString() });
         string sign = publickey + timestamp + nonce + parameter + privatekey;
@@ -938,7 +938,7 @@ public class HttpManager : MonoBehaviour
     }
     IEnumerator GetModelAntiobsession(string url)
     {
-        string timestamp = ((DateTime.Now.ToUniversalTime().Ticks - 621355968000000000) / 10000000).ToString();
+        string timestamp = ((DateTime.Now.ToUniversalTime().Ticks - DateTime.UnixEpoch.Ticks) / TimeSpan.TicksPerSecond).ToString();
         string nonce = Guid.NewGuid().ToString();
         GetDictionaryString(new string[] { "ptype" }, new string[] { Singleton<DataMgr>.Instance.yxtype.ToString()});
         string sign = publickey + timestamp + nonce +parameter+ privatekey;
@@ -1034,7 +1034,7 @@ public class HttpManager : MonoBehaviour
     //修改用户成年状态
     IEnumerator EditAntiobsession(string url, string device)
     {
-        string timestamp = ((DateTime.Now.ToUniversalTime().Ticks - 621355968000000000) / 10000000).ToString();
+        string timestamp = ((DateTime.Now.ToUniversalTime().Ticks - DateTime.UnixEpoch.Ticks) / TimeSpan.TicksPerSecond).ToString();
         string nonce = Guid.NewGuid().ToString();
         GetDictionaryString(new string[] { "ptype", "isadult", "iscertification", "device" }, new string[] { Singleton<DataMgr>.Instance.yxtype.ToString(), "true", "true",device });
         string sign = publickey + timestamp + nonce + parameter+ privatekey;

@@ -40,7 +40,7 @@ public class HttpWork : UnitySingleton<HttpWork>
             www.SetRequestHeader(headerName, headerContent);
 
         www.SetRequestHeader("secretid", WebURL.PublicKey);
-        string timespan = ((DateTime.Now.ToUniversalTime().Ticks - 621355968000000000) / 10000000).ToString();
+        string timespan = ((DateTime.Now.ToUniversalTime().Ticks - DateTime.UnixEpoch.Ticks) / TimeSpan.TicksPerSecond).ToString();
         www.SetRequestHeader("timespan", timespan);
         string nonce = System.Guid.NewGuid().ToString();
         www.SetRequestHeader("nonce", nonce);
@@ -76,7 +76,7 @@ public class HttpWork : UnitySingleton<HttpWork>
         if (headerName != null && headerContent != null)
             www.SetRequestHeader(headerName, headerContent);
         www.SetRequestHeader("secretid", WebURL.PublicKey);
-        string timespan = ((DateTime.Now.ToUniversalTime().Ticks - 621355968000000000) / 10000000).ToString();
+        string timespan = ((DateTime.Now.ToUniversalTime().Ticks - DateTime.UnixEpoch.Ticks) / TimeSpan.TicksPerSecond).ToString();
         www.SetRequestHeader("timespan", timespan);
         string nonce = System.Guid.NewGuid().ToString();
         www.SetRequestHeader("nonce", nonce);
