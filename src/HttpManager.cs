@@ -40,7 +40,7 @@ public class HttpManager : MonoBehaviour
 
     private string getmodelantiobsessionurl = "/api/secret/GetModelAntiobsession";
     private string editantiobsessionurl = "/api/secret/EditAntiobsession";
-    private string loginToAndroidid = "/api/secret/loginToAndroidid";
+    private string logintoandroididurl = "/api/secret/loginToAndroidid";
     private string parameter;
     private string androidid;
     private AndroidJavaObject _ajc;
@@ -139,7 +139,7 @@ public class HttpManager : MonoBehaviour
 
     public void LoginToAndroidid()
     {
-        StartCoroutine(LoginToAndroidID(loginToAndroidid));
+        StartCoroutine(LoginToAndroidID(logintoandroididurl));
     }
     IEnumerator LoginToAndroidID(string url)
     {
