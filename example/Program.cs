@@ -11,7 +11,7 @@ public static class Program
 {
     public static void Main()
     {
-        string home = Directory.CreateDirectory(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "quizgame")).FullName;
+        string home = Directory.CreateDirectory(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "quizgame")).FullName;
         using (GameServer server = GameServer.Start(0, Path.Combine(home, "server.json")))
         {
             WebURL.BaseURL = server.BaseURL;
